@@ -47,9 +47,9 @@ public class AudioWrapper : MonoBehaviour
         return wrapper;
     }
 
-    public static AudioWrapper CreateWrapper(string clipName, bool looping = false, float volume = 1, bool isOneShot = false, Transform toFollow = null)
+    public static AudioWrapper CreateWrapper(string clipName, bool looping = false, float volume = 1, bool playOnCreate = false, Transform transform = null)
     {
-        return CreateWrapper(clipName, Vector3.zero, looping, volume, isOneShot, toFollow);
+        return CreateWrapper(clipName, Vector3.zero, looping, volume, playOnCreate, transform);
     }
 
     /// <summary>
