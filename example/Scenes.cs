@@ -55,7 +55,9 @@ public static class Scenes
         futureSand.AddComponent<MeshRenderer>();
 
         GameObject emitter = Box("Sand Emitter", past, 12.75f, -0.75f, 0.5f, 0.5f, 0, true);
-        emitter.AddComponent<AudioSource>();
+        AudioSource sandSound = emitter.AddComponent<AudioSource>();
+        sandSound.clip = (AudioClip)Resources.Load("sand");
+        sandSound.loop = true;
         CrossTimeSand sand = emitter.AddComponent<CrossTimeSand>();
         Set(sand, "_futureSand", futureSand);
         Set(sand, "_sandEmitter", emitter.GetComponent<BoxCollider2D>());
