@@ -50,7 +50,7 @@ namespace UnityEngine
         }
 
         public bool IsTouchingLayers(int layerMask = -1) =>
-            Physics2D.Active().Any(other => (layerMask & (1 << other.gameObject.layer)) != 0 && Physics2D.Touching(this, other));
+            Physics2D.Active().Any(other => Physics2D.InMask(layerMask, other) && Physics2D.Touching(this, other));
     }
 
     public class BoxCollider2D : Collider2D
@@ -97,7 +97,7 @@ namespace UnityEngine
             _useLayerMask = true;
         }
 
-        internal bool Allows(Collider2D c) => !_useLayerMask || (_layerMask & (1 << c.gameObject.layer)) != 0;
+        internal bool Allows(Collider2D c) => !_useLayerMask || Physics2D.InMask(_layerMask, c);
     }
 
     public enum CapsuleDirection2D
@@ -117,6 +117,8 @@ namespace UnityEngine
         private static readonly Vector2 Gravity = new Vector2(0, -9.81f);
 
         internal static readonly HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
+
+        internal static bool InMask(int layerMask, Collider2D c) => (layerMask & (1 << c.gameObject.layer)) != 0;
 
         internal static List<Collider2D> Active() =>
             Engine.components.OfType<Collider2D>().Where(c => c.enabled && !c.destroyed && c.gameObject.activeInHierarchy).ToList();
@@ -265,7 +267,7 @@ namespace UnityEngine
         }
 
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask) =>
-            Active().FirstOrDefault(c => (layerMask & (1 << c.gameObject.layer)) != 0 && CircleMeets(c, point, radius));
+            Active().FirstOrDefault(c => InMask(layerMask, c) && CircleMeets(c, point, radius));
 
         private static bool CircleMeets(Collider2D c, Vector2 point, float radius)
         {
@@ -283,7 +285,7 @@ namespace UnityEngine
             Vector2 dir = direction.normalized;
             Collider2D first = null;
             float firstAt = float.MaxValue;
-            foreach (Collider2D c in Active().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0))
+            foreach (Collider2D c in Active().Where(c => InMask(layerMask, c)))
             {
                 Vector2 h = c.half + size / 2;
                 float enter = 0, exit = float.MaxValue;
