@@ -31,7 +31,7 @@ public class CameraFade : MonoBehaviour
 
         while (GetComponent<MeshRenderer>().material.color.a > 0)
         {
-            yield return new WaitForFixedUpdate();
+            yield return new WaitForEndOfFrame();
 
             Color c = GetComponent<MeshRenderer>().material.color;
             c.a -= Time.unscaledDeltaTime;

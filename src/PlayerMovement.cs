@@ -115,12 +115,12 @@ public class PlayerMovement : MonoBehaviour
 
         if (hit.collider != null)
         {
-            // This is left at its old value when airborne, so parentVelocity keeps the last
-            // platform's speed until the next ground hit.
             _groundedRigidBody = hit.collider.GetComponent<Rigidbody2D>();
             return true;
         }
 
+        // Cleared when airborne, so a platform's speed is only added while standing on it.
+        _groundedRigidBody = null;
         return false;
     }
 

@@ -224,8 +224,8 @@ public class TestMovement : MonoBehaviour
                 AudioWrapper.CreateWrapper("bloop",false, 1f, true, transform);
                 isWallJumping = true;
                 wallJumpTimeCounter = wallJumpTime;
-                // A wall jump launches at twice jumpForce, then holds at 1.5× while Jump is held,
-                // for up to wallJumpTime.
+                // A wall jump launches at twice jumpForce, then, from the next frame, holds at 1.5×
+                // while Jump is held, for up to wallJumpTime.
                 rb.velocity = Vector2.up * jumpForce * 2;
                 // 2.72 away from the wall, then it decays by 4 per second, so the push fades out
                 // after about 0.68 s.
@@ -234,7 +234,7 @@ public class TestMovement : MonoBehaviour
             }
         }
 
-        if (Input.GetButton("Jump") && isWallJumping)
+        if (Input.GetButton("Jump") && isWallJumping && !Input.GetButtonDown("Jump"))
         {
             if (wallJumpTimeCounter > 0)
             {

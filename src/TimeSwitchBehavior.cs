@@ -228,9 +228,10 @@ public class TimeSwitchBehavior : MonoBehaviour
     private IEnumerator FlashOverlayCo()
     {
         // Each step runs to completion in turn, so the flash is one full fade in followed by one
-        // full fade out.
+        // full fade out. The debounce is then cleared, so a peek still held fades back in.
         yield return FadeInOverlayCo();
         yield return FadeOutOverlayCo();
+        _fadeDebounce = false;
     }
 
 

@@ -352,5 +352,12 @@ public class GameTests
         float x = body.transform.position.x;
         Host.Play("30");
         Assert.Equal(1, body.transform.position.x - x, 1);
+
+        // Off the platform, in the air, its speed is no longer added.
+        Host.Play("2 Jump");
+        Host.Play("5");
+        x = body.transform.position.x;
+        Host.Play("5");
+        Assert.Equal(x, body.transform.position.x, 2);
     }
 }
