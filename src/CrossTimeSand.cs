@@ -10,14 +10,14 @@ public class CrossTimeSand : MonoBehaviour
     {
         // The emitter is tested against every layer except Player. Any other overlapping collider
         // hides the future sand and stops the particles.
-        bool isPPresent = !_sandEmitter.IsTouchingLayers(~LayerMask.GetMask("Player"));
+        bool isEmitterClear = !_sandEmitter.IsTouchingLayers(~LayerMask.GetMask("Player"));
 
-        _futureSand.SetActive(isPPresent);
+        _futureSand.SetActive(isEmitterClear);
 
         // Resets the global listener volume to 1 every frame.
         AudioListener.volume = 1;
 
-        if (!isPPresent)
+        if (!isEmitterClear)
         {
             _pastSand.Stop();
             GetComponent<AudioSource>().enabled = false;

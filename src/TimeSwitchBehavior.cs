@@ -131,7 +131,7 @@ public class TimeSwitchBehavior : MonoBehaviour
         }
     }
 
-    private void SwitchWorldState(WorldState woldState)
+    private void SwitchWorldState(WorldState worldState)
     {
         // Any overlap at the mirrored spot cancels the switch. The overlay flashes and a fail
         // sound plays, and the state is unchanged.
@@ -142,7 +142,7 @@ public class TimeSwitchBehavior : MonoBehaviour
             AudioWrapper.CreateWrapper("fail-to-switch", false, 1f, playOnCreate: true, transform: this.transform);
             return;
         }
-        if (woldState == WorldState.FUTURE)
+        if (worldState == WorldState.FUTURE)
         {
             _pastCamera.depth = -1;
             _futureCamera.depth = 1;
@@ -163,7 +163,7 @@ public class TimeSwitchBehavior : MonoBehaviour
             _pastSong.FadeOut(2f);
             _futureSong.FadeIn(2f);
         }
-        else if(woldState == WorldState.PAST)
+        else if(worldState == WorldState.PAST)
         {
             _futureCamera.depth = -1;
             _pastCamera.depth = 1;
@@ -187,7 +187,7 @@ public class TimeSwitchBehavior : MonoBehaviour
         _switchParticles.Play();
         // Set last, after the cameras and player are moved, so Update's next frame places the
         // tester for the new era.
-        _currentWorldState = woldState;
+        _currentWorldState = worldState;
     }
 
     private IEnumerator FadeInOverlayCo()
