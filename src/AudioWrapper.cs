@@ -26,9 +26,7 @@ public class AudioWrapper : MonoBehaviour
         source.playOnAwake = isOneShot;
         source.loop = looping;
         
-        AudioClip ac = (AudioClip)Resources.Load(clipName);
-
-        source.clip = ac;
+        source.clip = (AudioClip)Resources.Load(clipName);
 
         if (toFollow)
         {

@@ -24,7 +24,7 @@ public class DeathObject : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        if (collision.GetComponent<Collider2D>().gameObject.tag == "Player")
+        if (collision.gameObject.tag == "Player")
         {
             AudioWrapper.CreateWrapper("music-death", collision.transform.position, false, 0.7f, true, null);
             Time.timeScale = 0;

@@ -106,7 +106,6 @@ public class TimeSwitchBehavior : MonoBehaviour
             _overlay.transform.position = _pastCamera.transform.position + Vector3.forward;
         }
 
-        float r = _character.GetComponent<Rigidbody2D>().velocity.magnitude;
         bool isPeeking = _character.GetComponent<TestMovement>().isWalled || (_character.GetComponent<TestMovement>().isGrounded && Mathf.Abs(Input.GetAxis("Horizontal")) < 0.1f);
 
         // The debounce starts the fade only once per press. The early return skips the fade-out
